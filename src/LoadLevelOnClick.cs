@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+
+public class LoadLevelOnClick : MonoBehaviour
+{
+    public LoadLevelOnClick()
+    {
+    }
+
+    public void LoadLevelBySceneName(string scene)
+    {
+        SceneManager.LoadScene(scene);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no members, so attaching it adds no behaviour.
+/// </summary>
+public class OctoDash : MonoBehaviour
+{
+
+}
