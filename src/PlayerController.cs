@@ -426,6 +426,7 @@ public class PlayerController : MonoBehaviour {
         _anim.SetBool("Accelerate", true);
 
         isLooping = true;
+        gm.AccelerateCam();
         StartCoroutine(PlaySFX(accelerateSFX));
         yield return new WaitForSeconds(0);
         currentMoveSpeed *= accelerateFactor;

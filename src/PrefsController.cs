@@ -42,6 +42,7 @@ public class PrefsController : MonoBehaviour
 
     private void Start()
     {
+        LoadPreset();
         Init();
     }
 
@@ -74,10 +75,6 @@ public class PrefsController : MonoBehaviour
     }
     public static void Init()
     {
-        // Coins and gems are zeroed in storage before being read, so both always load as 0.
-        PlayerPrefs.SetInt(GEMS_KEY, 0);
-        PlayerPrefs.SetInt(COINS_KEY, 0);
-
         coins = PlayerPrefs.GetInt(COINS_KEY, 0);
         gems = PlayerPrefs.GetInt(GEMS_KEY, 0);
         puBoots = PlayerPrefs.GetInt(BOOTS_KEY, 0);

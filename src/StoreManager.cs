@@ -68,13 +68,10 @@ public class StoreManager : MonoBehaviour
         int amount = int.Parse(currency);
 
         // An owned skin is only selected again, and nothing is charged.
-        foreach (int i in PrefsController.skin)
+        if (PrefsController.skin[index] == 1)
         {
-            if (i == index && PrefsController.skin[index] == 1)
-            {
-                SelectSkin(index);
-                return;
-            }
+            SelectSkin(index);
+            return;
         }
 
         // The balance is checked before it is deducted, so these purchases never take a balance
