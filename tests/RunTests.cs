@@ -59,6 +59,21 @@ public class RunTests
     }
 
     [Fact]
+    public void CoinsSpinAndCountTwiceWithX2()
+    {
+        Play.StartRun((PrefsController.X2_KEY, 1));
+        Scenes.Click("GameManager", "Setx2On");
+        Transform coin = Play.Find("Coin").transform;
+        float angle = coin.eulerAngles.y;
+        Engine.Frame();
+        Assert.InRange((coin.eulerAngles.y - angle + 360) % 360, 4.9f, 5.1f);
+        Engine.Run(1.5f);
+        Assert.Equal(6, Play.Gm.coins);
+        Assert.False(coin.gameObject.activeSelf);
+        Assert.NotNull(Play.Find("CoinParticle(Clone)"));
+    }
+
+    [Fact]
     public void ATapOnTheGroundJumpsAndLands()
     {
         Play.StartRun();

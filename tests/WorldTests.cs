@@ -36,7 +36,7 @@ public class WorldTests
         Assert.InRange(runner.position.z, 24f, 26f);
         Assert.InRange(runner.position.y, 0.45f, 0.55f);
         Assert.Equal(Vector3.forward.ToString(), runner.forward.ToString());
-        Assert.Equal(4, Object.FindObjectsOfType<Piece>().Length);
+        Assert.Equal(new[] { 0f, 20f, 40f, 60f }, System.Array.ConvertAll(Object.FindObjectsOfType<Piece>(), piece => piece.transform.position.z));
     }
 
     [Fact]
