@@ -95,7 +95,7 @@ public static class Scenes
         Add<DeathArea>(Box(Obj("DeathArea", 0, -6, 0), new Vector3(40, 2, 100000), true).gameObject);
 
         GameObject background = Obj("Background");
-        Transform[] Layer(int n) => new[] { Obj("Layer" + n + "a", -8, n, 20, background.transform).transform, Obj("Layer" + n + "b", 8, n, -19.5f, background.transform).transform };
+        Transform[] Layer(int n) => new[] { Obj("Layer" + n + "a", -8, n, 20, background.transform).transform, Obj("Layer" + n + "b", 8, n, -19.9f, background.transform).transform };
         Add<BackgroundParallax>(background, "obj1", Layer(1), "obj2", Layer(2), "obj3", Layer(3),
             "speed1", 0.05f, "speed2", 0.1f, "speed3", 0.2f, "zInit", 100f, "zEnd", -20f, "playerRig", player.GetComponent<Rigidbody>());
 

@@ -53,6 +53,7 @@ public class WorldTests
         Assert.InRange(body.velocity.z, 14.3f, 14.5f);
         Assert.True(Play.RunUntil(() => !ramp.isTrigger));
         Assert.Equal(RigidbodyConstraints.FreezeRotationY | RigidbodyConstraints.FreezeRotationZ, body.constraints);
+        Play.Player.transform.position += Vector3.right;
         Assert.True(Play.RunUntil(() => !Play.Player.isLooping));
         Assert.Equal(RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezeRotation, body.constraints);
         Assert.False(ramp.enabled);
@@ -65,10 +66,10 @@ public class WorldTests
     public void TheSceneryScrollsFollowsAndKeepsItsPlace()
     {
         Play.StartRun();
-        Transform near = Play.Find("Layer3b").transform, far = Play.Find("Layer1a").transform;
+        Transform far = Play.Find("Layer1a").transform;
         Engine.Run(1f);
         Assert.InRange(far.localPosition.z, 20 - 0.05f * 8.2f, 20 - 0.05f * 7.8f);
-        Assert.True(near.localPosition.z > 90);
+        foreach (string layer in new[] { "Layer1b", "Layer2b", "Layer3b" }) Assert.True(Play.Find(layer).transform.localPosition.z > 95);
         Transform cam = Play.Find("Main Camera").transform;
         Assert.InRange(cam.position.z - Play.Player.transform.position.z, -8f, -6f);
         cam.position += Vector3.right * 2;
