@@ -229,7 +229,6 @@ namespace UnityEngine
             {
                 if (go.transform.parent == null) DestroyNow(go);
             }
-            objects.Clear();
             routines.Clear();
             destroyQueue.Clear();
             Physics.ClearContacts();

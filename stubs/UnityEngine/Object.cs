@@ -46,6 +46,7 @@ namespace UnityEngine
             bool wasBuilding = Engine.building;
             Engine.building = true;
             GameObject copy = CloneTree(original, map);
+            copy.name = original.name + "(Clone)";
             foreach (var pair in map)
             {
                 if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
@@ -59,7 +60,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(source.name + "(Clone)") { tag = source.tag, layer = source.layer };
+            var copy = new GameObject(source.name) { tag = source.tag, layer = source.layer };
             copy.active = source.active;
             map[source] = copy;
             map[source.transform] = copy.transform;
