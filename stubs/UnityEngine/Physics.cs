@@ -214,13 +214,13 @@ namespace UnityEngine
 
             var now = new HashSet<(Collider, Collider)>();
             List<Collider> colliders = AllColliders();
+            List<Rigidbody> bodies = colliders.ConvertAll(collider => collider.GetComponent<Rigidbody>());
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    var bodyA = a.GetComponent<Rigidbody>();
-                    var bodyB = b.GetComponent<Rigidbody>();
+                    Rigidbody bodyA = bodies[i], bodyB = bodies[j];
                     if (a.gameObject == b.gameObject || (bodyA == null && bodyB == null)) continue;
                     if (ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer)) || !a.Counts || !b.Counts) continue;
                     if (!Touch(a, b)) continue;
