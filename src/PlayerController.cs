@@ -39,6 +39,8 @@ public class PlayerController : MonoBehaviour {
     float currentDistance;
     float lastTimeJumped;
     float botasTimer;
+    float slowTimer;
+    float x2Timer;
 
     public bool isDead;
     public bool isSwiping;
@@ -129,6 +131,7 @@ public class PlayerController : MonoBehaviour {
             botasTimer += Time.deltaTime;
             if (botasTimer > 14)
             {
+                botasTimer = 0;
                 gm.withBota = false;
                 botaGO.SetActive(false);
                 gm._cam.GetComponent<AudioSource>().clip = gm.gameMusic;
@@ -140,9 +143,10 @@ public class PlayerController : MonoBehaviour {
         if (gm.withSlow)
         {
             Time.timeScale = 0.7f;
-            botasTimer += Time.deltaTime;
-            if (botasTimer > 14)
+            slowTimer += Time.deltaTime;
+            if (slowTimer > 14)
             {
+                slowTimer = 0;
                 gm.withSlow = false;
                 slowGO.SetActive(false);
                 Time.timeScale = 1;
@@ -151,9 +155,10 @@ public class PlayerController : MonoBehaviour {
 
         if (gm.withx2)
         {
-            botasTimer += Time.deltaTime;
-            if (botasTimer > 19)
+            x2Timer += Time.deltaTime;
+            if (x2Timer > 19)
             {
+                x2Timer = 0;
                 gm.withx2 = false;
                 slowGO.SetActive(false);
             }

@@ -62,11 +62,14 @@ public class SocialManager : MonoBehaviour
 	
 	public static void ShowLeaderboard()
 	{	
-		// Sign-in is requested only when needed. The leaderboard UI is opened right after, without
-		// waiting for the sign-in result.
+		// Sign-in is requested only when needed, and the leaderboard UI opens once it succeeds.
 		if(!Social.Active.localUser.authenticated)
 		{
-			Social.Active.localUser.Authenticate(ProcessAuthentication);
+			Social.Active.localUser.Authenticate((bool success) => {
+				ProcessAuthentication(success);
+				if (success) PlayGamesPlatform.Instance.ShowLeaderboardUI();
+			});
+			return;
 		}
 		PlayGamesPlatform.Instance.ShowLeaderboardUI();
 	}

@@ -25,10 +25,10 @@ public class MenuTests
     [Fact]
     public void BootsKillRunFasterWithStarMusicForFourteenSeconds()
     {
-        Play.StartRun((PrefsController.BOOTS_KEY, 1));
+        Play.StartRun((PrefsController.BOOTS_KEY, 2));
         Scenes.Click("GameManager", "SetBootsOn");
         float start = Time.time;
-        Assert.Equal(0, PrefsController.puBoots);
+        Assert.Equal(1, PrefsController.puBoots);
         Engine.Run(1f);
         Assert.InRange(Play.Player.GetComponent<Rigidbody>().velocity.z, 11.9f, 12.3f);
         Assert.True(Play.RunUntil(() => Play.Gm.kills == 1));
@@ -37,6 +37,9 @@ public class MenuTests
         Assert.True(Play.RunJumpingGaps(() => !Play.Gm.withBota, 15));
         Assert.InRange(Time.time - start, 13.9f, 14.1f);
         Assert.Same(Play.Gm.gameMusic, music.clip);
+        // Boots switched on again after the first ones ran out last their own time.
+        Scenes.Click("GameManager", "SetBootsOn");
+        Assert.False(Play.RunJumpingGaps(() => !Play.Gm.withBota, 1));
     }
 
     [Fact]
@@ -51,11 +54,12 @@ public class MenuTests
     }
 
     [Fact]
-    public void SlowRunsTimeAtSevenTenthsForFourteenSeconds()
+    public void SlowRunsTimeAtSevenTenthsForFourteenSecondsBesideX2()
     {
-        Play.StartRun((PrefsController.SHIELD_KEY, 1));
+        Play.StartRun((PrefsController.SHIELD_KEY, 1), (PrefsController.X2_KEY, 1));
         Scenes.Click("GameManager", "SetShieldOn");
         Scenes.Click("GameManager", "SetSlowOn");
+        Scenes.Click("GameManager", "Setx2On");
         float start = Time.time;
         // Pieces drawn with this seed bring no second flying enemy while the slow lasts.
         UnityEngine.Random.InitState(11);
@@ -63,6 +67,7 @@ public class MenuTests
         Assert.Equal(0.7f, Time.timeScale);
         Assert.True(Play.RunJumpingGaps(() => Time.timeScale == 1f, 25));
         Assert.InRange(Time.time - start, 13.9f, 14.1f);
+        Assert.True(Play.Gm.withx2);
     }
 
     [Fact]
