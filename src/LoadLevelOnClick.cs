@@ -5,10 +5,6 @@ using UnityEngine.UI;
 
 public class LoadLevelOnClick : MonoBehaviour
 {
-    public LoadLevelOnClick()
-    {
-    }
-
     public void LoadLevelBySceneName(string scene)
     {
         SceneManager.LoadScene(scene);
