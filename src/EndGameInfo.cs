@@ -12,10 +12,10 @@ public class EndGameInfo : MonoBehaviour {
         pause.SetActive(false);
 
         gm = GameObject.Find("GameManager").GetComponent<GameManager>();
-        coin.text = (gm.coins).ToString();
-        score.text = (gm.score).ToString();
-        kills.text = (gm.kills).ToString();
-        bestscore.text = (PrefsController.bestScore).ToString();
+        coin.text = gm.coins.ToString();
+        score.text = gm.score.ToString();
+        kills.text = gm.kills.ToString();
+        bestscore.text = PrefsController.bestScore.ToString();
         PrefsController.AddCoins(gm.coins);
     }
 

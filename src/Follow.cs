@@ -35,7 +35,7 @@ public class Follow : MonoBehaviour
         // falling player cannot take it further.
         if (newPos.y < gm.ressurectPoint.position.y - 3)
         {
-            newPos.y = gm.ressurectPoint.position.y + -3;
+            newPos.y = gm.ressurectPoint.position.y - 3;
         }
 
         if(newPos.y > gm.ressurectPoint.position.y + 5)
@@ -45,6 +45,6 @@ public class Follow : MonoBehaviour
 
         newPos.z = Mathf.Lerp(transform.position.z, objectToFollow.transform.position.z + stepZ, tz);
 
-        transform.position = new Vector3(newPos.x, newPos.y, newPos.z);
+        transform.position = newPos;
     }
 }

@@ -251,7 +251,7 @@ public class GameManager : MonoBehaviour
         _player.GetAnimator().Play("Walk");
 
         _player.eyes.eulerAngles = new Vector3(0, 25, 0);
-        _player.eyes.position = _player.transform.position + (new Vector3(0, -1.59f, 0));
+        _player.eyes.position = _player.transform.position + new Vector3(0, -1.59f, 0);
 
         endGame.SetActive(false);
 

@@ -375,7 +375,7 @@ public class PlayerController : MonoBehaviour {
             {
                 if (jumping)
                 {
-                    var particle = Instantiate(groundParticle, transform.position - Vector3.up * 0.3f, Quaternion.identity);
+                    Instantiate(groundParticle, transform.position - Vector3.up * 0.3f, Quaternion.identity);
                 }
                 jumping = false;
             }
@@ -453,7 +453,7 @@ public class PlayerController : MonoBehaviour {
             isground = true;
             jumping = false;
         }
-        if ((collision.transform.CompareTag("Obstacle")))
+        if (collision.transform.CompareTag("Obstacle"))
         {
             if (isDashing)
             {
@@ -500,11 +500,10 @@ public class PlayerController : MonoBehaviour {
         AudioSource _a = audioSourceObject.GetComponent<AudioSource>();
 
         _a.clip = ac;
-        _a.pitch = (Random.Range(0.8f, 1f));
+        _a.pitch = Random.Range(0.8f, 1f);
         _a.loop = false;
         _a.Play();
-        float time = ac.length;
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(ac.length);
         Destroy(audioSourceObject);
     }
 

@@ -117,7 +117,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
             if (product != null && product.availableToPurchase)
             {
                 Debug.Log(string.Format("Purchasing product asychronously: '{0}'", product.definition.id));
-                debug.text = (string.Format("Purchasing product asychronously: '{0}'", product.definition.id));
+                debug.text = string.Format("Purchasing product asychronously: '{0}'", product.definition.id);
                 // ... buy the product. Expect a response either through ProcessPurchase or OnPurchaseFailed 
                 // asynchronously.
                 m_StoreController.InitiatePurchase(product);
@@ -125,7 +125,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
             // Otherwise ...
             else
             {
-                debug.text = ("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
+                debug.text = "BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase";
                 // ... report the product look-up failure situation  
                 Debug.Log("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
             }
@@ -136,7 +136,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
             // ... report the fact Purchasing has not succeeded initializing yet. Consider waiting longer or 
             // retrying initiailization.
             Debug.Log("BuyProductID FAIL. Not initialized.");
-            debug.text = ("BuyProductID FAIL. Not initialized.");
+            debug.text = "BuyProductID FAIL. Not initialized.";
         }
     }
 

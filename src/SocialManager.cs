@@ -34,16 +34,12 @@ public class SocialManager : MonoBehaviour
 
 	public static string GetSocialID()
 	{
-		string ret = string.Empty;
-		
-		return ret;
+		return string.Empty;
 	}
 	
 	public static string GetSocialUserName()
 	{
-		string ret = string.Empty;
-		
-		return ret;	
+		return string.Empty;
 	}
 	
 	/// <summary>
