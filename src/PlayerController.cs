@@ -497,12 +497,12 @@ public class PlayerController : MonoBehaviour {
     {
         GameObject audioSourceObject = new GameObject();
         audioSourceObject.AddComponent<AudioSource>();
-        AudioSource _a = audioSourceObject.GetComponent<AudioSource>();
+        AudioSource audioSource = audioSourceObject.GetComponent<AudioSource>();
 
-        _a.clip = ac;
-        _a.pitch = Random.Range(0.8f, 1f);
-        _a.loop = false;
-        _a.Play();
+        audioSource.clip = ac;
+        audioSource.pitch = Random.Range(0.8f, 1f);
+        audioSource.loop = false;
+        audioSource.Play();
         yield return new WaitForSeconds(ac.length);
         Destroy(audioSourceObject);
     }
