@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Jobs 10 to 16, 21 and 22: power-ups, pause, sound, tutorial, store, gems, leaderboard, buttons
+/// Power-ups, pause, sound, tutorial, store, gems, leaderboard, buttons
 /// and saved progress.
 /// </summary>
 public class MenuTests

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 to 9: the splash screen and a run from start to its end.
+/// The splash screen and a run from start to its end.
 /// </summary>
 public class RunTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 17 to 20 and 23: the maze, the level track, the loop, the scenery and Play Games statuses.
+/// The maze, the level track, the loop, the scenery and Play Games statuses.
 /// </summary>
 public class WorldTests
 {
